@@ -161,6 +161,8 @@ class PacketRecv : Singleton<PacketRecv>
 
         Singleton<info_network>.Inst.str_ip = str_ip;
         Singleton<info_network>.Inst._port = snd.port_;
+        Singleton<net_ping_mgr>.Inst.IP = str_ip;
+        Singleton<net_ping_mgr>.Inst.Port = snd.port_;
         Singleton<Network>.Inst.connectCompleted += Singleton<Network>.Inst.connect_complete_to_proxy_server;
         Singleton<Network>.Inst.ConnectToServerAsync(str_ip, snd.port_);
     }
@@ -255,6 +257,7 @@ class PacketRecv : Singleton<PacketRecv>
           = PacketUtil.DeSerialize<up.lobby_enter>(msg);
 
         Singleton<PacketSend>.Inst.lobby_start(true);
+        Singleton<gmcmd>.Inst.set_cmd(gmcmd.state.lobby);
     }
 	
 	private void msg_receipt_of_android(byte[] msg)
@@ -313,6 +316,7 @@ class PacketRecv : Singleton<PacketRecv>
     //dev only
     void init_dev()
     {
+        funcs_.Add((UInt16)cmsg_enum.C_MSG_GM_COMMAND, msg_gm_command);
     }
 
     void msg_gm_command(byte[] msg)

@@ -84,8 +84,8 @@ class PacketSend : Singleton<PacketSend>
     // use packet ...
     public void server_switch() {
         req.sv_version req = new req.sv_version();
-        req.header_size_ = getSize(req);
-        req.header_message_type_ = (ushort)cmsg_enum.C_MSG_SERVER_SWITCH;
+        req.super.header_size_ = getSize(req);
+        req.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_SERVER_SWITCH;
         req.version_ = 0;
 
         deliver(req);
@@ -96,8 +96,8 @@ class PacketSend : Singleton<PacketSend>
     public void req_proxy_info()
     {
         req.proxy_info req = new req.proxy_info();
-        req.header_size_ = getSize(req);
-        req.header_message_type_ = (ushort)cmsg_enum.C_MSG_PROXY_INFO;
+        req.super.header_size_ = getSize(req);
+        req.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_PROXY_INFO;
 
         deliver(req);
         Singleton<Network>.Inst.ReserveClose();
@@ -107,8 +107,8 @@ class PacketSend : Singleton<PacketSend>
 	{
         req.ping snd = new  req.ping();
 
-		snd.header_size_ = getSize(snd);
-		snd.header_message_type_ = (ushort)cmsg_enum.C_MSG_PING;
+		snd.super.header_size_ = getSize(snd);
+		snd.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_PING;
 		
 		deliver(snd);
 	}
@@ -116,8 +116,8 @@ class PacketSend : Singleton<PacketSend>
 	public void version()
 	{
         req.version req = new req.version();
-        req.header_size_ = getSize(req);
-        req.header_message_type_ = (ushort)cmsg_enum.C_MSG_VERSION;
+        req.super.header_size_ = getSize(req);
+        req.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_VERSION;
         
 		deliver(req);
 	}
@@ -138,14 +138,14 @@ class PacketSend : Singleton<PacketSend>
         // Length counts UTF-16 chars; the byte count equals it only for single-byte JSON text.
         req.length_ = (UInt16)Convert.ToUInt16(req.buffer_.Length);
 
-        req.header_size_ = getSizeWithJson(req);
-        req.header_size_ += (UInt16)Convert.ToUInt16(req.buffer_.Length );
-        req.header_message_type_ = (ushort)cmsg_enum.C_MSG_LOGIN_BY_GUEST_ID;
+        req.super.header_size_ = getSizeWithJson(req);
+        req.super.header_size_ += (UInt16)Convert.ToUInt16(req.buffer_.Length );
+        req.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_LOGIN_BY_GUEST_ID;
         
 
         // Total wire size: length prefix plus header_size_, that is, struct minus the reserve plus
         // the JSON.
-        int cb = req.header_size_ + SIZE_HEADER_SIZE;
+        int cb = req.super.header_size_ + SIZE_HEADER_SIZE;
         deliverWithSize(req, cb);
     }
 
@@ -153,8 +153,8 @@ class PacketSend : Singleton<PacketSend>
     public void create_guest_id()
     {
         req.create_guest_id req = new req.create_guest_id();
-        req.header_size_ = getSize(req);
-        req.header_message_type_ = (ushort)cmsg_enum.C_MSG_CREATE_GUEST_ID;
+        req.super.header_size_ = getSize(req);
+        req.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_CREATE_GUEST_ID;
 
         deliver(req);
     }
@@ -174,11 +174,11 @@ class PacketSend : Singleton<PacketSend>
         req.buffer_ = MiniJSON.Json.Serialize(dic);
         req.length_ = (UInt16)Convert.ToUInt16(req.buffer_.Length);
 
-        req.header_size_ = getSizeWithJson(req);
-        req.header_size_ += (UInt16)Convert.ToUInt16(req.buffer_.Length);
-        req.header_message_type_ = (ushort)cmsg_enum.C_MSG_LOGIN_BY_FACEBOOK;
+        req.super.header_size_ = getSizeWithJson(req);
+        req.super.header_size_ += (UInt16)Convert.ToUInt16(req.buffer_.Length);
+        req.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_LOGIN_BY_FACEBOOK;
 
-        int cb = req.header_size_ + SIZE_HEADER_SIZE;
+        int cb = req.super.header_size_ + SIZE_HEADER_SIZE;
         deliverWithSize(req, cb);
     }
 
@@ -198,11 +198,11 @@ class PacketSend : Singleton<PacketSend>
         req.buffer_ = MiniJSON.Json.Serialize(dic);
         req.length_ = (UInt16)Convert.ToUInt16(req.buffer_.Length);
 
-        req.header_size_ = getSizeWithJson(req);
-        req.header_size_ += (UInt16)Convert.ToUInt16(req.buffer_.Length);
-        req.header_message_type_ = (ushort)cmsg_enum.C_MSG_LOGIN_BY_GOOGLE;
+        req.super.header_size_ = getSizeWithJson(req);
+        req.super.header_size_ += (UInt16)Convert.ToUInt16(req.buffer_.Length);
+        req.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_LOGIN_BY_GOOGLE;
 
-        int cb = req.header_size_ + SIZE_HEADER_SIZE;
+        int cb = req.super.header_size_ + SIZE_HEADER_SIZE;
         deliverWithSize(req, cb);
     }
 
@@ -210,8 +210,8 @@ class PacketSend : Singleton<PacketSend>
     public void create_nickname( string nick_ ) {
         req.create_nickname snd = new req.create_nickname();
 
-        snd.header_size_ = getSize(snd);
-        snd.header_message_type_ = (ushort)cmsg_enum.C_MSG_CREATE_NICKNAME;
+        snd.super.header_size_ = getSize(snd);
+        snd.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_CREATE_NICKNAME;
         snd.name_ = nick_;
 
         deliver(snd);
@@ -220,8 +220,8 @@ class PacketSend : Singleton<PacketSend>
     public void game_end()
     {
         req.game_end snd = new req.game_end();
-        snd.header_size_ = getSize(snd);
-        snd.header_message_type_ = (ushort)cmsg_enum.C_MSG_GAME_END;
+        snd.super.header_size_ = getSize(snd);
+        snd.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_GAME_END;
 
         deliver(snd);
     }
@@ -233,8 +233,8 @@ class PacketSend : Singleton<PacketSend>
     public void relogin()
     {
         req.relogin snd = new req.relogin();
-        snd.header_size_ = getSize(snd);
-        
+        snd.super.header_size_ = getSize(snd);
+        snd.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_RELOGIN;
         snd.token_ = Singleton<info_network>.Inst.relogin_token;
 
         deliver(snd);
@@ -245,8 +245,8 @@ class PacketSend : Singleton<PacketSend>
     {
         req.lobby_start snd = new req.lobby_start();
 
-        snd.header_size_ = getSize(snd);
-        snd.header_message_type_ = (ushort)cmsg_enum.C_MSG_LOBBY_START;
+        snd.super.header_size_ = getSize(snd);
+        snd.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_LOBBY_START;
         snd.check_receipt_ = check_receipt_;
         deliver(snd);
     }
@@ -274,11 +274,11 @@ class PacketSend : Singleton<PacketSend>
         snd.content_ = MiniJSON.Json.Serialize(dic);
 		snd.length_ = (UInt16)Convert.ToUInt16 (snd.content_.Length);
 
-		snd.header_size_ = getSizeWithJson(snd);
-		snd.header_size_ += (UInt16)Convert.ToUInt16 (snd.content_.Length);
-		snd.header_message_type_ = (ushort)cmsg_enum.C_MSG_RECEIPT_OF_ANDROID;
+		snd.super.header_size_ = getSizeWithJson(snd);
+		snd.super.header_size_ += (UInt16)Convert.ToUInt16 (snd.content_.Length);
+		snd.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_RECEIPT_OF_ANDROID;
 
-		int cb = snd.header_size_ + SIZE_HEADER_SIZE;
+		int cb = snd.super.header_size_ + SIZE_HEADER_SIZE;
 		deliverWithSize (snd, cb);
 	}
 	
@@ -292,11 +292,11 @@ class PacketSend : Singleton<PacketSend>
         snd.content_ = MiniJSON.Json.Serialize(dic);
 		snd.length_ = (UInt16)Convert.ToUInt16 (snd.content_.Length);
 		
-		snd.header_size_ = getSizeWithJson(snd);
-		snd.header_size_ += (UInt16)Convert.ToUInt16 (snd.content_.Length);
-		snd.header_message_type_ = (ushort)cmsg_enum.C_MSG_CONFIRM_RECIPT_OF_ANDROID;
+		snd.super.header_size_ = getSizeWithJson(snd);
+		snd.super.header_size_ += (UInt16)Convert.ToUInt16 (snd.content_.Length);
+		snd.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_CONFIRM_RECIPT_OF_ANDROID;
 
-		int cb = snd.header_size_ + SIZE_HEADER_SIZE;
+		int cb = snd.super.header_size_ + SIZE_HEADER_SIZE;
 		deliverWithSize (snd, cb);
 	}
 
@@ -318,9 +318,9 @@ class PacketSend : Singleton<PacketSend>
             // The first chunk uses the start message type and later chunks use CONTINUE; total_
             // and cur_ let the server put them back together.
             if( i == 0) {
-               snd.header_message_type_ = (ushort)cmsg_enum.C_MSG_RECEIPT_OF_IOS;
+               snd.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_RECEIPT_OF_IOS;
             } else {
-                snd.header_message_type_ = (ushort)cmsg_enum.C_MSG_RECEIPT_OF_IOS_CONTINUE;
+                snd.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_RECEIPT_OF_IOS_CONTINUE;
             }
             
             // total_ is one byte, so more than 255 chunks would wrap.
@@ -340,10 +340,10 @@ class PacketSend : Singleton<PacketSend>
 
             snd.content_ = str.Substring(i * 999, snd.length_);
 
-            snd.header_size_ = getSizeWithJson(snd);
-            snd.header_size_ += snd.length_;
+            snd.super.header_size_ = getSizeWithJson(snd);
+            snd.super.header_size_ += snd.length_;
 
-            deliverWithSize(snd, snd.header_size_ + SIZE_HEADER_SIZE);
+            deliverWithSize(snd, snd.super.header_size_ + SIZE_HEADER_SIZE);
         }
     }
 
@@ -383,7 +383,8 @@ class PacketSend : Singleton<PacketSend>
         long action_type = Convert.ToInt64(args[0]);
 
         gm_command.gold cmd = new gm_command.gold();
-        cmd.header_size_ = getSize(cmd);
+        cmd.super.header_size_ = getSize(cmd);
+        cmd.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_GM_COMMAND;
         cmd.count_ = action_type;
 
         deliver(cmd);

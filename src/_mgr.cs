@@ -2,6 +2,12 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
+public enum state {
+	intro,
+	login,
+	max,
+}
+
 public abstract class state_base
 {
 	protected bool load_complete=false;

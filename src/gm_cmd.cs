@@ -2,6 +2,8 @@ using UnityEngine;
 
 // 명령어 -> 파라미터 갯수 -> 함수 콜
 
+public delegate void execute(object[] args);
+
 public class gm_cmd {
     #region member variables (4)
     public string name;

@@ -19,7 +19,7 @@ public class info_network : Singleton<info_network> {
 	}
 
 	public bool check_info() {
-		return false;
+		return !string.IsNullOrEmpty(str_ip) && _port != 0 && relogin_token != 0;
 	}
 
 

@@ -327,9 +327,9 @@ class PacketSend : Singleton<PacketSend>
             snd.total_ = (byte)count;
             snd.cur_ = (byte)i;
 
-            // A length that is an exact multiple of 999 still gives 999 for the last chunk,
-            // because the test is strictly greater.
-            if (str.Length > (i + 1) * 999)
+            // Every chunk but the last is full; a length that is an exact multiple of 999 gives
+            // 999 for the last chunk too.
+            if (str.Length >= (i + 1) * 999)
             {
                 snd.length_ = 999;
             }

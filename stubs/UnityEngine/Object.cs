@@ -138,8 +138,10 @@ namespace UnityEngine {
 			foreach (GameObject go in engine_loop.objects_.ToArray()) {
 				if (!go.activeInHierarchy) continue;
 				if (name.Contains("/")) {
-					if (go.transform.parent != null || !name.StartsWith(go.name + "/")) continue;
-					Transform t = go.transform.Find(name.Substring(go.name.Length + 1));
+					// A path starts at any object, or at the top of the scene when it starts with "/".
+					string path = name.StartsWith("/") ? name.Substring(1) : name;
+					if (name.StartsWith("/") && go.transform.parent != null || !path.StartsWith(go.name + "/")) continue;
+					Transform t = go.transform.Find(path.Substring(go.name.Length + 1));
 					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 				}
 				else if (go.name == name) return go;

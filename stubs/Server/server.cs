@@ -32,7 +32,6 @@ public class server {
 		min_version_ = min_version;
 		ping_sec_ = ping_sec;
 		listener_ = new TcpListener(IPAddress.Loopback, port);
-		listener_.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
 		listener_.Start();
 		new Thread(accept_) { IsBackground = true }.Start();
 		Console.WriteLine("server: listening on " + listener_.LocalEndpoint);
@@ -84,8 +83,9 @@ public class server {
 				new Thread(() => serve_(c)) { IsBackground = true }.Start();
 			}
 		}
-		catch (SocketException) { }
-		catch (ObjectDisposedException) { }
+		catch (Exception) {
+			// stopped
+		}
 	}
 
 	// What one connection holds: its user, the login waiting for a nickname, iOS receipt chunks.
@@ -97,9 +97,9 @@ public class server {
 	}
 
 	void serve_(TcpClient c) {
-		session s = new session { stream = c.GetStream() };
 		byte[] buf = new byte[10240];
 		try {
+			session s = new session { stream = c.GetStream() };
 			while (true) {
 				if (!read_(s.stream, buf, 0, 2)) break;
 				int size = BitConverter.ToUInt16(buf, 0);
@@ -108,8 +108,11 @@ public class server {
 				if (!handle_(s, buf)) break;
 			}
 		}
-		catch (IOException) { }
-		catch (ObjectDisposedException) { }
+		catch (Exception e) {
+			// A closed connection ends here; anything else is printed.
+			if (!(e is IOException || e is ObjectDisposedException || e is InvalidOperationException))
+				Console.WriteLine("server: " + e);
+		}
 		c.Close();
 	}
 

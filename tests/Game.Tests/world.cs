@@ -64,8 +64,9 @@ public class world : IDisposable {
 	public bool enabled(string name) { return GameObject.Find(name).GetComponent<UIButton>().isEnabled; }
 
 	public void login(string button = "btn_guest") {
+		int before = count("recv C_MSG_LOBBY_START");
 		run("click " + button);
-		until(() => log.Contains("recv C_MSG_LOBBY_START"));
+		until(() => count("recv C_MSG_LOBBY_START") > before);
 	}
 
 	public void Dispose() {

@@ -105,7 +105,12 @@ public class server {
 				int size = BitConverter.ToUInt16(buf, 0);
 				Array.Clear(buf, 2, buf.Length - 2);
 				if (!read_(s.stream, buf, 2, size)) break;
-				if (!handle_(s, buf)) break;
+				if (!handle_(s, buf)) {
+					// A handoff: the client goes on to the next server and closes this connection
+					// itself; the server closes it after a second at the latest.
+					c.Client.Poll(1000000, SelectMode.SelectRead);
+					break;
+				}
 			}
 		}
 		catch (Exception e) {

@@ -38,11 +38,16 @@ public class world : IDisposable {
 		until(() => GameObject.Find("btnip") != null);
 	}
 
-	/// <summary>The player quits and starts again, as a user restarts the game.</summary>
-	public void restart() {
+	/// <summary>The player quits: its objects and the stand-ins' state are gone.</summary>
+	public void stop() {
 		engine_loop.quit();
 		Thread.Sleep(100);
 		engine_loop.reset();
+	}
+
+	/// <summary>The player quits and starts again, as a user restarts the game.</summary>
+	public void restart() {
+		stop();
 		start();
 	}
 
@@ -70,10 +75,8 @@ public class world : IDisposable {
 	}
 
 	public void Dispose() {
-		engine_loop.quit();
 		if (server != null) server.stop();
-		Thread.Sleep(100);
-		engine_loop.reset();
+		stop();
 		Console.SetOut(out_);
 		Directory.Delete(dir, true);
 	}

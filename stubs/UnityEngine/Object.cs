@@ -75,7 +75,6 @@ namespace UnityEngine {
 			if (!prefab_) engine_loop.objects_.Add(this);
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active_; } }
 		public bool activeInHierarchy {
 			get { return !destroyed_ && active_ && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }

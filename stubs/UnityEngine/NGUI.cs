@@ -200,14 +200,14 @@ public class EventDelegate {
 	public EventDelegate(MonoBehaviour target, string methodName) {
 		target_ = target;
 		method_ = methodName;
-		MethodInfo m = target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		MethodInfo m = engine_loop.method_(target.GetType(), methodName);
 		parameters = new Parameter[m == null ? 0 : m.GetParameters().Length];
 		for (int i = 0; i < parameters.Length; ++i) parameters[i] = new Parameter();
 	}
 
 	public bool Execute() {
 		if (!target_) return false;
-		MethodInfo m = target_.GetType().GetMethod(method_, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		MethodInfo m = engine_loop.method_(target_.GetType(), method_);
 		if (m == null) return false;
 		object[] args = new object[parameters.Length];
 		for (int i = 0; i < args.Length; ++i) args[i] = parameters[i].value;

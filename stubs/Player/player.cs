@@ -41,7 +41,7 @@ public class player {
 		double now = clock_.Elapsed.TotalSeconds;
 		float dt = (float)Math.Min(now - last_, 1.0 / 3);
 		last_ = now;
-		if (!engine_loop.paused) engine_loop.frame(dt);
+		engine_loop.frame(dt);
 	}
 
 	public void wait(double seconds) {

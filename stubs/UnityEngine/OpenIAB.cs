@@ -55,29 +55,29 @@ namespace OnePF {
 
 		public static void mapSku(string sku, string storeName, string storeSku) { skus_[storeName + ":" + sku] = storeSku; }
 
-		public static void init(Options options) { OpenIABEventManager.raise_(OpenIABEventManager.billingSupportedEvent); }
+		public static void init(Options options) { OpenIABEventManager.billingSupportedEvent?.Invoke(); }
 
 		public static void queryInventory() {
 			Inventory inventory = new Inventory();
 			foreach (Purchase p in owned_) inventory.AddPurchase(p);
-			if (OpenIABEventManager.queryInventorySucceededEvent != null) OpenIABEventManager.queryInventorySucceededEvent(inventory);
+			OpenIABEventManager.queryInventorySucceededEvent?.Invoke(inventory);
 		}
 
 		public static void purchaseProduct(string sku, string developerPayload) {
 			if (!paying_) {
-				if (OpenIABEventManager.purchaseFailedEvent != null) OpenIABEventManager.purchaseFailedEvent(-1005, "unpaid: the store took no payment");
+				OpenIABEventManager.purchaseFailedEvent?.Invoke(-1005, "unpaid: the store took no payment");
 				return;
 			}
 			Purchase p = new Purchase { OrderId = "GPA." + Guid.NewGuid().ToString("N").Substring(0, 16), Sku = sku, Token = Guid.NewGuid().ToString("N") };
 			owned_.Add(p);
-			if (OpenIABEventManager.purchaseSucceededEvent != null) OpenIABEventManager.purchaseSucceededEvent(p);
+			OpenIABEventManager.purchaseSucceededEvent?.Invoke(p);
 		}
 
 		public static void consumeProduct(Purchase purchase) {
 			if (owned_.Remove(purchase)) {
-				if (OpenIABEventManager.consumePurchaseSucceededEvent != null) OpenIABEventManager.consumePurchaseSucceededEvent(purchase);
+				OpenIABEventManager.consumePurchaseSucceededEvent?.Invoke(purchase);
 			}
-			else if (OpenIABEventManager.consumePurchaseFailedEvent != null) OpenIABEventManager.consumePurchaseFailedEvent("not owned: " + purchase.Sku);
+			else OpenIABEventManager.consumePurchaseFailedEvent?.Invoke("not owned: " + purchase.Sku);
 		}
 	}
 }
@@ -100,6 +100,4 @@ public static class OpenIABEventManager {
 			consumePurchaseSucceededEvent = null; consumePurchaseFailedEvent = null;
 		};
 	}
-
-	internal static void raise_(Action a) { if (a != null) a(); }
 }

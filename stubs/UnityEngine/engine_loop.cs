@@ -28,7 +28,6 @@ namespace UnityEngine {
 			pending_scene_ = 0;
 		}
 
-		public static bool paused { get { return paused_; } }
 		public static IEnumerable<GameObject> all_objects() { return objects_.ToArray(); }
 
 		public static void frame(float dt) {

@@ -173,6 +173,7 @@ class Network : Singleton<Network> {
         }
 
         if (!socket.Connected) {
+            socket.Close();
             return;
         }
 
@@ -241,6 +242,7 @@ class Network : Singleton<Network> {
         }
         catch (SocketException se) {
             LOG.dev(se.Message, "ERROR");
+            ((AsyncObject)ar.AsyncState).WorkingSocket.Close();
             Singleton<main_loop>.Inst.Push(new cmd_clear_net_info());
             Singleton<main_loop>.Inst.Push(new cmd_disconnect());
         }
@@ -356,6 +358,8 @@ class Network : Singleton<Network> {
         }
         catch (System.Exception e) {
             LOG.dev(e.Message, "ERROR");
+            if (ao.WorkingSocket != closedSocketByMe)
+                Singleton<main_loop>.Inst.Push(new cmd_disconnect());
         }
     }
 
@@ -372,6 +376,7 @@ class Network : Singleton<Network> {
             ao.WorkingSocket.EndSend(ar);
 
             int itemsInQue;
+            AsyncObject newAo = null;
             ByteArrayPool pool = Singleton<PacketSend>.Inst.pool;
 
             lock (queLock) {
@@ -380,14 +385,15 @@ class Network : Singleton<Network> {
                 pool.Delete(writeQueue.Dequeue().Buffer);
 
                 itemsInQue = writeQueue.Count;
+                if (itemsInQue != 0)
+                    newAo = writeQueue.Peek();
             }
 
             if (itemsInQue == 0)
                 return;
 
             // The same ao is passed back as state; only its WorkingSocket is read in the callback.
-            AsyncObject newAo = writeQueue.Peek();
-            socket.BeginSend(newAo.Buffer,
+            ao.WorkingSocket.BeginSend(newAo.Buffer,
                              0,
                              newAo.sendSize,
                              SocketFlags.None,

@@ -15,10 +15,12 @@ internal class PacketUtil
     {
         int rawsize = Marshal.SizeOf(anything);
         byte[] rawdatas = new byte[rawsize];
+        GCHandle pin = GCHandle.Alloc(rawdatas, GCHandleType.Pinned);
         IntPtr buffer = Marshal.UnsafeAddrOfPinnedArrayElement(rawdatas, 0);
         // false means no old unmanaged fields are freed before writing, which suits a freshly
         // zeroed array.
         Marshal.StructureToPtr(anything, buffer, false);
+        pin.Free();
         return rawdatas;
     }
 
@@ -29,15 +31,19 @@ internal class PacketUtil
     public static int RawSerializeWithBuffer(byte[] buffer, object anything)
     {
         int rawsize = Marshal.SizeOf(anything);
+        GCHandle pin = GCHandle.Alloc(buffer, GCHandleType.Pinned);
         IntPtr bufferIntp = Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0);
         Marshal.StructureToPtr(anything, bufferIntp, false);
+        pin.Free();
         return rawsize;
     }
 
     public static object RawDeSerialize(byte[] RawData, Type ShmData)
     {
+        GCHandle pin = GCHandle.Alloc(RawData, GCHandleType.Pinned);
         IntPtr intPtr = Marshal.UnsafeAddrOfPinnedArrayElement(RawData, 0);
         object anything = Marshal.PtrToStructure(intPtr, ShmData);
+        pin.Free();
         return anything;
     }
 
@@ -46,8 +52,10 @@ internal class PacketUtil
     /// </summary>
     public static object RawDeSerialize(byte[] RawData, Type ShmData, int offset)
     {
+        GCHandle pin = GCHandle.Alloc(RawData, GCHandleType.Pinned);
         IntPtr intPtr = Marshal.UnsafeAddrOfPinnedArrayElement(RawData, offset);
         object anything = Marshal.PtrToStructure(intPtr, ShmData);
+        pin.Free();
         return anything;
     }
 
@@ -56,8 +64,10 @@ internal class PacketUtil
     /// </summary>
     public static T DeSerialize<T>(byte[] RawData) where T : struct
     {
+        GCHandle pin = GCHandle.Alloc(RawData, GCHandleType.Pinned);
         IntPtr intPtr = Marshal.UnsafeAddrOfPinnedArrayElement(RawData, 0);
         object anything = Marshal.PtrToStructure(intPtr, typeof(T));
+        pin.Free();
         return (T)anything;
     }
 }

@@ -111,6 +111,7 @@ public class gmcmd : Singleton<gmcmd> {
             return;
         }
 
+        clear();
         _state = s_;
 
         List<gm_cmd> cmdlist = get_list(s_);
@@ -189,12 +190,12 @@ public class gmcmd : Singleton<gmcmd> {
 
         gm_cmd cmd = cmdlist[_cur_cmd];
 
-        // Arguments are sent as label text strings; if reading a box throws, its slot stays null.
+        // Arguments are sent as the input boxes' text; if reading a box throws, its slot stays null.
         object[] args = new object[cmd.arg_cnt];
 
         for (int i = 0; i < cmd.arg_cnt; ++i) {
             try {
-                string val = _go_args[i].GetComponentInChildren<UILabel>().text;
+                string val = _go_args[i].GetComponentInChildren<UIInput>().value;
                 args[i] = val;
             }
             catch (System.Exception ex) {

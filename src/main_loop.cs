@@ -84,6 +84,7 @@ public class main_loop : Singleton<main_loop> {
 				lock (queue_time_lock) {
 					list_time_.Remove(items[i]);
 					max = list_time_.Count;		// 지우는 과정을 방지.
+					--i;
 				}
 			}
         }

@@ -33,6 +33,7 @@ public class net_ping_mgr : Singleton<net_ping_mgr> {
     public void resume() {
         _pause = false;
         //딜레이 없이 바로 날린다.
+        CancelInvoke("send_ping");
         send_ping();
     }
 	

@@ -153,7 +153,7 @@ public class proc_login : Singleton<proc_login>
 		// its label is set here.
 		if (idx == 0)
 		{
-			ip_ = _str_ip_custom;
+			ip_ = _input_ip.value;
 			_label_cursel.text = str_ip_list[idx, 0];
 		}
 		else
@@ -336,6 +336,7 @@ public class proc_login : Singleton<proc_login>
 		}
 		else
 		{
+			enable_button(true);
 			LOG.dev(status_.ToString(), "ERROR");
 		}
 	}

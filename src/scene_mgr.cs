@@ -68,9 +68,10 @@ public class scene_mgr : Singleton<scene_mgr> {
 			}
 		}
 
+		// A scene replaced before it loads is released first, so it does not stay subscribed.
+		if (_next != null)
+			_next.release();
 		_next = list_scene[(int)_s];
-		// If another set_next replaces _next before it loads, the earlier one is never released
-		// and stays subscribed.
 		_next.init();
 	}
 

@@ -22,7 +22,12 @@ public class StartTests {
 		using (world w = new world(false)) {
 			w.run("click btnip");
 			Assert.Null(GameObject.Find("provider"));
-			w.run("type input_ip 127.0.0.1", "click item_ip_custom");
+			GameObject.Find("input_ip").GetComponent<UIInput>().value = "127.0.0.1";
+			w.run("click item_ip_custom", "click btn_guest");
+			Assert.Equal("127.0.0.1", Singleton<Network>.Inst.ip);
+			w.until(() => w.enabled("btn_guest"));
+
+			w.run("click btnip", "type input_ip 127.0.0.1", "click item_ip_custom");
 			Assert.Equal("127.0.0.1", File.ReadAllText(w.file("ip_custom.txt")));
 			Assert.NotNull(GameObject.Find("provider"));
 			Assert.Equal("개발", w.text("Label_cursel"));

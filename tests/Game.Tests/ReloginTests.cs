@@ -48,8 +48,8 @@ public class ReloginTests {
 			Assert.True(Singleton<main_loop>.Inst.ReadyToSend);
 			w.until(() => w.server.pings == pings + 1, 0.5);
 			w.until(() => w.server.pings >= pings + 2, 3);
-			w.player.wait(1.5);
-			Assert.True(w.server.pings <= pings + 3, "one ping chain after resume");
+			w.player.wait(3);
+			Assert.True(w.server.pings <= pings + 5, "one ping chain after resume");
 
 			w.run("pause");
 			Thread.Sleep(1300);

@@ -16,10 +16,13 @@ public class world : IDisposable {
 	public server server;
 	public string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 	StringWriter log_ = new StringWriter();
+	TextWriter synced_log_;
 	TextWriter out_ = Console.Out;
 
 	public world(bool with_server = true, uint min_version = 0, ushort ping = 5) {
-		Console.SetOut(log_);
+		// Pool threads log too: writes and reads take the synchronized writer's lock.
+		synced_log_ = TextWriter.Synchronized(log_);
+		Console.SetOut(synced_log_);
 		Directory.CreateDirectory(dir);
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
 		File.WriteAllText(file("ip.txt"), "127.0.0.1");
@@ -28,7 +31,7 @@ public class world : IDisposable {
 		start();
 	}
 
-	public string log { get { return log_.ToString(); } }
+	public string log { get { lock (synced_log_) return log_.ToString(); } }
 	public string file(string name) { return Path.Combine(dir, name); }
 	public int count(string text) { return log.Split('\n').Count(l => l.Contains(text)); }
 

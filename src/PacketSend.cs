@@ -26,7 +26,7 @@ class PacketSend : Singleton<PacketSend>
 	/// </summary>
 	ushort getSize(object msg)
 	{
-		ushort cb = (ushort)System.Convert.ToUInt16(
+		ushort cb = System.Convert.ToUInt16(
 				System.Runtime.InteropServices.Marshal.SizeOf(msg.GetType())
 			);
 
@@ -37,7 +37,7 @@ class PacketSend : Singleton<PacketSend>
 
 	ushort getSizeWithJson(object msg)
 	{
-		ushort cb = (ushort)System.Convert.ToUInt16(
+		ushort cb = System.Convert.ToUInt16(
 				System.Runtime.InteropServices.Marshal.SizeOf(msg.GetType())
 			);
 
@@ -53,7 +53,7 @@ class PacketSend : Singleton<PacketSend>
     {
         // Serializes once just to read the message type for the log; ping is left out to keep the
         // log quiet.
-        msg_header h = (msg_header)PacketUtil.DeSerialize<msg_header>(PacketUtil.RawSerialize(msg));
+        msg_header h = PacketUtil.DeSerialize<msg_header>(PacketUtil.RawSerialize(msg));
         if(h.header_message_type_ != (ushort)cmsg_enum.C_MSG_PING)
         {
             LOG.dev("<<<<< " + ((cmsg_enum)(h.header_message_type_)).ToString());
@@ -69,7 +69,7 @@ class PacketSend : Singleton<PacketSend>
 
     void deliverWithSize(object msg, int size)
     {
-        msg_header h = (msg_header)PacketUtil.DeSerialize<msg_header>(PacketUtil.RawSerialize(msg));
+        msg_header h = PacketUtil.DeSerialize<msg_header>(PacketUtil.RawSerialize(msg));
         if (h.header_message_type_ != (ushort)cmsg_enum.C_MSG_PING)
         {
             LOG.dev("<<<<< " + ((cmsg_enum)(h.header_message_type_)).ToString());
@@ -136,10 +136,10 @@ class PacketSend : Singleton<PacketSend>
 
         req.buffer_ = MiniJSON.Json.Serialize(dic);
         // Length counts UTF-16 chars; the byte count equals it only for single-byte JSON text.
-        req.length_ = (UInt16)Convert.ToUInt16(req.buffer_.Length);
+        req.length_ = Convert.ToUInt16(req.buffer_.Length);
 
         req.super.header_size_ = getSizeWithJson(req);
-        req.super.header_size_ += (UInt16)Convert.ToUInt16(req.buffer_.Length );
+        req.super.header_size_ += Convert.ToUInt16(req.buffer_.Length );
         req.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_LOGIN_BY_GUEST_ID;
         
 
@@ -172,10 +172,10 @@ class PacketSend : Singleton<PacketSend>
         dic.Add("pt", push_token);
 
         req.buffer_ = MiniJSON.Json.Serialize(dic);
-        req.length_ = (UInt16)Convert.ToUInt16(req.buffer_.Length);
+        req.length_ = Convert.ToUInt16(req.buffer_.Length);
 
         req.super.header_size_ = getSizeWithJson(req);
-        req.super.header_size_ += (UInt16)Convert.ToUInt16(req.buffer_.Length);
+        req.super.header_size_ += Convert.ToUInt16(req.buffer_.Length);
         req.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_LOGIN_BY_FACEBOOK;
 
         int cb = req.super.header_size_ + SIZE_HEADER_SIZE;
@@ -196,10 +196,10 @@ class PacketSend : Singleton<PacketSend>
         dic.Add("tt", "1"); // 0 = 일반로그인, 1 = 토큰로그인
 
         req.buffer_ = MiniJSON.Json.Serialize(dic);
-        req.length_ = (UInt16)Convert.ToUInt16(req.buffer_.Length);
+        req.length_ = Convert.ToUInt16(req.buffer_.Length);
 
         req.super.header_size_ = getSizeWithJson(req);
-        req.super.header_size_ += (UInt16)Convert.ToUInt16(req.buffer_.Length);
+        req.super.header_size_ += Convert.ToUInt16(req.buffer_.Length);
         req.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_LOGIN_BY_GOOGLE;
 
         int cb = req.super.header_size_ + SIZE_HEADER_SIZE;
@@ -369,12 +369,12 @@ class PacketSend : Singleton<PacketSend>
     {     
         _list_gm_lobby = new List<gm_cmd>()
         {            
-            new gm_cmd("Chip 얻기", 1, gm_command_chip, "count", (long)1000000000000)
+            new gm_cmd("Chip 얻기", 1, gm_command_chip, "count", 1000000000000)
         };
 
         _list_gm_p7 = new List<gm_cmd>()
         {
-            new gm_cmd("Chip 얻기", 1, gm_command_chip, "count", (long)1000000000000)
+            new gm_cmd("Chip 얻기", 1, gm_command_chip, "count", 1000000000000)
         };
     }
     

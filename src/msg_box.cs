@@ -30,7 +30,7 @@ public class msg_box : Singleton<msg_box> {
 		GameObject verStr = Resources.Load("UI_Common/revision") as GameObject;
 		GameObject label = extend_func.Find(verStr, "Label");
 		label.GetComponent <UILabel>().text = revi;
-		_go_ver = (GameObject)NGUITools.AddChild(_go_ver, verStr);
+		_go_ver = NGUITools.AddChild(_go_ver, verStr);
 		extend_func.set_parent(_go_ver, gameObject, false);
 	}
 

@@ -111,7 +111,6 @@ public class IconDrop : UIDragDropItem
 
 		if(UIDragDropRoot.root!=null)
 		{
-			int child_count = UIDragDropRoot.root.childCount;
 			// Drop targets are shown only while dragging; inactive ones are included so they can
 			// be switched on.
 			DropContainer[] containers = UIDragDropRoot.root.GetComponentsInChildren<DropContainer>(true);
@@ -178,7 +177,6 @@ public class IconDrop : UIDragDropItem
 
 		if(UIDragDropRoot.root != null)
 		{
-			int child_count = UIDragDropRoot.root.childCount;
 			// Drop targets are hidden again so they take no input outside a drag.
 			DropContainer[] containers = UIDragDropRoot.root.GetComponentsInChildren<DropContainer>(true);
 			for(int i=0; i< containers.Length; i++)

@@ -245,8 +245,7 @@ class PacketRecv : Singleton<PacketRecv>
             // Stored relogin info is cleared, so the next version reply falls back to a full
             // login.
             Singleton<info_network>.Inst.clear_info();
-            cmd_fail_relogin cmd = new cmd_fail_relogin();
-            Singleton<main_loop>.Inst.Push(cmd);
+            Singleton<main_loop>.Inst.Push(new cmd_fail_relogin());
             return;
         }
     }

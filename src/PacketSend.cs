@@ -380,12 +380,10 @@ class PacketSend : Singleton<PacketSend>
     
     public void gm_command_chip(object[] args)
     {
-        long action_type = Convert.ToInt64(args[0]);
-
         gm_command.gold cmd = new gm_command.gold();
         cmd.super.header_size_ = getSize(cmd);
         cmd.super.header_message_type_ = (ushort)cmsg_enum.C_MSG_GM_COMMAND;
-        cmd.count_ = action_type;
+        cmd.count_ = Convert.ToInt64(args[0]);
 
         deliver(cmd);
     }

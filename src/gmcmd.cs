@@ -195,8 +195,7 @@ public class gmcmd : Singleton<gmcmd> {
 
         for (int i = 0; i < cmd.arg_cnt; ++i) {
             try {
-                string val = _go_args[i].GetComponentInChildren<UIInput>().value;
-                args[i] = val;
+                args[i] = _go_args[i].GetComponentInChildren<UIInput>().value;
             }
             catch (System.Exception ex) {
                  LOG.dev(ex.ToString());

@@ -36,8 +36,7 @@ public class msg_box : Singleton<msg_box> {
 
 	public void show(string title, string contents, type type_ = msg_box.type.none, bool bg_ = false) {
 		// Any earlier pop-up is destroyed before the new one is built.
-		GameObject tmp = _go_root;
-		Destroy(tmp);
+		Destroy(_go_root);
 
 		_go_root = NGUITools.AddChild(this.gameObject, _go_tmpl);
 		

@@ -89,7 +89,7 @@ public class proc_login : Singleton<proc_login>
 			btn_ip.transform.SetParent(pnl_[(int)PanelType.Provider].transform);
 			btn_ip.name = "btnip";
 			btn_ip.transform.localPosition = new Vector3(120f, 550f, 0);
-			btn_ip.transform.localScale = new Vector3(1f, 1f, 1f);
+			btn_ip.transform.localScale = Vector3.one;
 			UILabel label_ = btn_ip.GetComponentInChildren<UILabel>();
 			label_.text = "IP";
 			EventDelegate delegate_ = new EventDelegate(this, "OpenIpPannel");
@@ -250,8 +250,7 @@ public class proc_login : Singleton<proc_login>
 	{
         Singleton<msg_box>.Inst.close();
 		// A login counts as successful only with no error text and no cancel.
-		if ((result.Error == string.Empty || result.Error == null ||
-			result.Error == string.Empty) && !result.Cancelled)
+		if (string.IsNullOrEmpty(result.Error) && !result.Cancelled)
 		{
 			tryConnect(LoginType.Facebook);
 		}

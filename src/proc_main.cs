@@ -9,7 +9,7 @@ public class proc_main : Singleton<proc_main>
 		// Zero means no error and is not shown.
 		if (result_ == 0)
 			return;
-		LOG.dev(string.Format("{0}", Singleton<str_mgr>.Inst.get((error_type)result_)), "ERROR");
+		LOG.dev(Singleton<str_mgr>.Inst.get((error_type)result_), "ERROR");
 	}
 
 }

@@ -222,7 +222,6 @@ namespace UnityEngine {
 		public Vector3 localScale = Vector3.one;
 
 		public Transform parent { get { return parent_; } set { SetParent(value, true); } }
-		public Transform GetChild(int index) { return children_[index]; }
 		public IEnumerator GetEnumerator() { return children_.ToArray().GetEnumerator(); }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
